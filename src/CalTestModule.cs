@@ -295,8 +295,8 @@ namespace Agilent.CalTest.ModuleCommon
         }
 
         /// <summary>
-        /// The finalizer passes false, which skips all cleanup; components are disposed only by an
-        /// explicit Dispose(true).
+        /// The finalizer passes false, which skips all cleanup; components are disposed only by
+        /// Dispose().
         /// </summary>
         ~CalTestModule()
         {
@@ -505,10 +505,11 @@ namespace Agilent.CalTest.ModuleCommon
         #region IDisposable Members
 
         /// <summary>
-        /// Empty; the protected Dispose(bool) holding the cleanup is not called from here.
+        /// Unsites and disposes every component through the protected Dispose(bool).
         /// </summary>
         public virtual void Dispose()
         {            
+            Dispose( true );
         }
 
         #endregion
