@@ -366,9 +366,9 @@ namespace Agilent.CalTest.ModuleCommon
                         {
                             mSites = new List<ISite>();
                         }
-                        ISite site2 = this.CreateSite( component, name );
-                        mSites.Add( site2 );
-                        component.Site = site2;
+                        ISite newSite = this.CreateSite( component, name );
+                        mSites.Add( newSite );
+                        component.Site = newSite;
 
                         // hook delegate to Op Service
                         if ( component is CalTestService )
