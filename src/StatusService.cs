@@ -227,7 +227,7 @@ namespace Agilent.CalTest.ModuleCommon
             string recordString;
 
             string conditions = "";           // Generate all possible conditions
-            string limit;
+            string formatString;
             string formatted;
 
             foreach (string key in result.Conditions.Keys)
@@ -249,8 +249,8 @@ namespace Agilent.CalTest.ModuleCommon
             // "0.000123457" at g6.
             do
             {
-                limit = "{0,-11:g" + i + "} ";
-                formatted = string.Format(limit, result.Result);
+                formatString = "{0,-11:g" + i + "} ";
+                formatted = string.Format(formatString, result.Result);
                 i--;
             } while (formatted.Length > 12 && i > 0);
             recordString += formatted;
@@ -261,8 +261,8 @@ namespace Agilent.CalTest.ModuleCommon
             // exceeds it at g1, so it can widen the column.
             do
             {
-                limit = "{0,-9:g" + i + "} ";
-                formatted = string.Format(limit, result.LowerLimit);
+                formatString = "{0,-9:g" + i + "} ";
+                formatted = string.Format(formatString, result.LowerLimit);
                 i--;
             } while (formatted.Length > 10 && i > 0);
             recordString += formatted;
@@ -270,8 +270,8 @@ namespace Agilent.CalTest.ModuleCommon
             i = 6;
             do
             {
-                limit = "{0,-9:g" + i + "} ";
-                formatted = string.Format(limit, result.UpperLimit);
+                formatString = "{0,-9:g" + i + "} ";
+                formatted = string.Format(formatString, result.UpperLimit);
                 i--;
             } while (formatted.Length > 10 && i > 0);
             recordString += formatted;
