@@ -140,8 +140,7 @@ namespace Agilent.CalTest.ModuleCommon
         /// <param name="result"></param>
         public virtual void UpdateConditionStatus(object operation, Dictionary<string, ConditionStruct> conditions, double datum, string datumUnits, double upperLimit, double lowerLimit, CalTestStatusEnum result)
         {
-            int opNumber;
-            opNumber = CalTestAlgorithmAttribute.GetAttribute(operation).OperationNumber;
+            int opNumber = CalTestAlgorithmAttribute.GetAttribute(operation).OperationNumber;
 
             ResultStruct conditionalResult = new ResultStruct(conditions, lowerLimit, upperLimit, datum, datumUnits, result);
             // The list is made by OperationStarted; publishing before that operation has started
