@@ -8,7 +8,6 @@ namespace Agilent.CalTest.ModuleCommon.Tests
 {
     public class ModuleTests
     {
-        // Job 1
         [Fact]
         public void OperationCatalogueComesFromTheAttributes()
         {
@@ -43,7 +42,6 @@ namespace Agilent.CalTest.ModuleCommon.Tests
             Assert.Throws<KeyNotFoundException>( () => module.GetCalTestAlgorithm( 99 ) );
         }
 
-        // Job 2
         [Fact]
         public void EachAlgorithmIsANewInstanceSitedInTheModule()
         {
@@ -58,7 +56,6 @@ namespace Agilent.CalTest.ModuleCommon.Tests
             Assert.Same( module.GetService( typeof( IStatusService ) ), first.Site.GetService( typeof( IStatusService ) ) );
         }
 
-        // Job 3
         [Fact]
         public void ServicesAreBuiltOnceAndHostServicesWin()
         {
@@ -74,7 +71,6 @@ namespace Agilent.CalTest.ModuleCommon.Tests
             Assert.Equal( 2, module.ComponentList.Count );
         }
 
-        // Job 4
         [Fact]
         public void AddHooksOnceAndRemoveUnhooks()
         {
@@ -94,7 +90,6 @@ namespace Agilent.CalTest.ModuleCommon.Tests
             Assert.Null( logger.Site );
         }
 
-        // Job 5
         [Fact]
         public void PublishedResultsReachTheHostLogger()
         {
@@ -150,7 +145,6 @@ namespace Agilent.CalTest.ModuleCommon.Tests
             Assert.Throws<KeyNotFoundException>( () => algorithm.Run( new object[] { 1.0 } ) );
         }
 
-        // Job 6
         [Fact]
         public void StatusIsRecordedOrNotRun()
         {
@@ -159,7 +153,6 @@ namespace Agilent.CalTest.ModuleCommon.Tests
             Assert.Equal( CalTestStatusEnum.NOTRUN, module.Perform( 12, new object[ 0 ] ) );
         }
 
-        // Job 7
         [Fact]
         public void FlagsAreStoredReplacedAndAnnounced()
         {
@@ -181,7 +174,6 @@ namespace Agilent.CalTest.ModuleCommon.Tests
             Assert.Same( configuration, ( (CalTestService) module.GetService( typeof( IStatusService ) ) ).ConfigurationService );
         }
 
-        // Job 8
         [Fact]
         public void DefaultServicesAnswerNeutrally()
         {
@@ -208,7 +200,6 @@ namespace Agilent.CalTest.ModuleCommon.Tests
             Assert.IsType<LoggingService>( module.GetService( typeof( ILoggingService ) ) );
         }
 
-        // Job 9
         [Fact]
         public void DisposeUnsitesAndDisposesEveryComponent()
         {
