@@ -16,8 +16,7 @@ namespace Agilent.CalTest.ModuleCommon
         public virtual string GetFlag( string flagName )
         {
             object result;
-            // A null stored value passes TryGetValue, so the ToString call that follows throws.
-            if ( flags.TryGetValue( flagName, out result ) )
+            if ( flags.TryGetValue( flagName, out result ) && result != null )
                 return result.ToString();
             return null;
         }

@@ -171,6 +171,8 @@ namespace Agilent.CalTest.ModuleCommon.Tests
             Assert.Equal( 2, changes );
             Assert.Equal( new[] { "Band" }, configuration.FlagNames );
             Assert.Null( configuration.GetFlag( "Unknown" ) );
+            configuration.SetFlag( "Band", null );
+            Assert.Null( configuration.GetFlag( "Band" ) );
             Assert.Same( configuration, ( (CalTestService) module.GetService( typeof( IStatusService ) ) ).ConfigurationService );
         }
 
